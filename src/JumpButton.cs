@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class JumpButton : MonoBehaviour {
+   /// <summary>
+   /// Empty trigger handler; touching it does nothing yet.
+   /// </summary>
+   private void OnTriggerEnter(Collider other) {
+   }
+}
