@@ -90,7 +90,7 @@ public class SkinManager : MonoBehaviour
         }
 
         // Saved skins 6-11 are rare, so the child index is the saved index minus 6.
-        if (PlayerPrefs.GetInt("SelectedSkin") >= 6)
+        if (skinData.CurrentSkinIndex >= 6)
         {
             selectedSkin =
                 this.gameObject.transform.GetChild(skinData.CurrentSkinIndex - rarity).GetComponent<SkinContent>();
@@ -112,8 +112,8 @@ public class SkinManager : MonoBehaviour
             selectedSkin.OnDeselect();
         }
 
-        // A missing SelectedSkin key reads as 0, which counts as common skin 0.
-        if (PlayerPrefs.GetInt("SelectedSkin") <= 5)
+        // A missing saved skin reads as 0, which counts as common skin 0.
+        if (skinData.CurrentSkinIndex <= 5)
         {
             selectedSkin =
                 this.gameObject.transform.GetChild(skinData.CurrentSkinIndex - rarity).GetComponent<SkinContent>();

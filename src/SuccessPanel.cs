@@ -41,6 +41,13 @@ public class SuccessPanel : MonoBehaviour
 
     public void OnClickContinueButton()
     {
+        // With full keys the chest room opens first; its own continue goes on from there.
+        if (KeyDataHandler.Instance.KeyFulled())
+        {
+            chestRoomPanel.SetActive(true);
+            return;
+        }
+
         onClickContinueButton.Invoke();
         
         AdsHandler.Instance.ShowInterstitial();

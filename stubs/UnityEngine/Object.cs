@@ -114,6 +114,9 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) => this.tag == tag;
 
+        /// <summary>The first active object of that name.</summary>
+        public static GameObject Find(string name) => EngineLoop.AllObjects().FirstOrDefault(go => go.activeInHierarchy && go.name == name);
+
         public void SetActive(bool value)
         {
             if (value == activeSelfField)
@@ -162,11 +165,13 @@ namespace UnityEngine
             return default;
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false) =>
+        public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
             transform.Subtree().Select(t => t.gameObject)
                 .Where(go => includeInactive || go.activeInHierarchy)
                 .SelectMany(go => go.GetComponents<T>())
-                .FirstOrDefault();
+                .ToArray();
     }
 
     public class Component : Object
@@ -193,6 +198,7 @@ namespace UnityEngine
         public T[] GetComponents<T>() => owner.GetComponents<T>();
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
     }
 
     public class Behaviour : Component

@@ -110,10 +110,23 @@ namespace UnityEngine
 
 namespace UnityEngine.Animations
 {
-    /// <summary>Moves its object with the source, keeping the offset it had when the constraint first ran.</summary>
+    [System.Flags]
+    public enum Axis
+    {
+        None = 0,
+        X = 1,
+        Y = 2,
+        Z = 4
+    }
+
+    /// <summary>
+    /// Moves its object with the source on the constrained axes and turns it with it, keeping the offset it
+    /// had when the constraint first ran.
+    /// </summary>
     public sealed class ParentConstraint : Behaviour
     {
         public Transform source;
+        public Axis translationAxis = Axis.X | Axis.Y | Axis.Z;
         private bool hasOffset;
         private Vector3 offset;
         private Quaternion rotationOffset;
@@ -132,7 +145,12 @@ namespace UnityEngine.Animations
                 rotationOffset = Quaternion.Inverse(source.rotation) * transform.rotation;
             }
 
-            transform.position = source.TransformPoint(offset);
+            var target = source.TransformPoint(offset);
+            var position = transform.position;
+            transform.position = new Vector3(
+                (translationAxis & Axis.X) != 0 ? target.x : position.x,
+                (translationAxis & Axis.Y) != 0 ? target.y : position.y,
+                (translationAxis & Axis.Z) != 0 ? target.z : position.z);
             transform.rotation = source.rotation * rotationOffset;
         }
     }

@@ -23,6 +23,10 @@ namespace GameAssets.Scripts
         }
         private void Haptic(HapticTypes types)
         {
+            if (IsActive())
+            {
+                MMVibrationManager.Haptic(types);
+            }
         }
         public void EnableHaptic()
         {

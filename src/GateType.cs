@@ -1,0 +1,5 @@
+public enum GateType
+{
+    Increase,
+    Decrease
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks an upgrade the player can buy.
+/// </summary>
+public interface ISkill
+{
+}
