@@ -50,6 +50,12 @@ namespace UnityEngine
         public static void Reset()
         {
             Resetting?.Invoke();
+            foreach (var component in objects.SelectMany(go => go.components))
+            {
+                component.isDestroyed = true;
+            }
+
+            objects.ForEach(go => go.isDestroyed = true);
             objects.Clear();
             coroutines.Clear();
             invokes.Clear();
