@@ -25,7 +25,6 @@ namespace UnityEngine
         private static int deferActivation;
 
         internal static double time;
-        internal static double unscaledTime;
         internal static double fixedTime;
         internal static float deltaTime;
         internal static bool inFixedStep;
@@ -62,7 +61,7 @@ namespace UnityEngine
             destroys.Clear();
             pendingLoads.Clear();
             deferActivation = 0;
-            time = unscaledTime = fixedTime = 0;
+            time = fixedTime = 0;
             deltaTime = 0;
             frameCount = 0;
             Time.timeScale = 1;
@@ -86,7 +85,6 @@ namespace UnityEngine
             frameCount++;
             deltaTime = FrameLength * Time.timeScale;
             time += deltaTime;
-            unscaledTime += FrameLength;
             ProcessLoads();
             RunStarts();
 
@@ -520,7 +518,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float time => (float)EngineLoop.time;
-        public static float unscaledTime => (float)EngineLoop.unscaledTime;
         public static float deltaTime => EngineLoop.inFixedStep ? fixedDeltaTime : EngineLoop.deltaTime;
         public static float fixedDeltaTime => 0.02f;
         public static float timeScale { get; set; } = 1;

@@ -227,7 +227,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(this, routine);
-        public void StopAllCoroutines() => EngineLoop.StopCoroutines(this);
         public void Invoke(string methodName, float time) => EngineLoop.ScheduleInvoke(this, methodName, time);
     }
 

@@ -188,8 +188,6 @@ namespace UnityEngine
             return found;
         }
 
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, float.PositiveInfinity, ~(1 << 2));
-
         private static bool Intersect(Ray ray, Vector3 min, Vector3 max, out float distance)
         {
             float near = 0, far = float.PositiveInfinity;

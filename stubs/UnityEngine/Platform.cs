@@ -1,7 +1,6 @@
 // Stand-in for Unity's platform services: Debug, Application, PlayerPrefs, Resources, Input, GUI and the script attributes.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
@@ -117,10 +116,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => Get(key, 'i') is string s ? int.Parse(s) : defaultValue;
         public static void SetInt(string key, int value) => Set(key, "i" + value);
 
-        public static float GetFloat(string key, float defaultValue = 0) =>
-            Get(key, 'f') is string s ? float.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
-
-        public static void SetFloat(string key, float value) => Set(key, "f" + value.ToString(CultureInfo.InvariantCulture));
         public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
         public static void SetString(string key, string value) => Set(key, "s" + value);
         public static bool HasKey(string key) => values.ContainsKey(key);

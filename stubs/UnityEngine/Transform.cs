@@ -81,8 +81,6 @@ namespace UnityEngine
         }
 
         public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 point)
         {
@@ -104,8 +102,6 @@ namespace UnityEngine
             point = Quaternion.Inverse(localRotation) * (point - localPosition);
             return new Vector3(point.x / localScale.x, point.y / localScale.y, point.z / localScale.z);
         }
-
-        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
         /// <summary>Turns about an axis given in local space.</summary>
         public void Rotate(Vector3 axis, float angle)
