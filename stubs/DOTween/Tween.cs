@@ -15,24 +15,7 @@ namespace DG.Tweening
     {
         Unset,
         Linear,
-        InSine,
-        OutSine,
-        InOutSine,
-        InQuad,
-        OutQuad,
-        InOutQuad,
-        InCubic,
-        OutCubic,
-        InOutCubic,
-        InQuart,
-        OutQuart,
-        InOutQuart,
-        InQuint,
-        OutQuint,
-        InOutQuint,
-        InExpo,
-        OutExpo,
-        InOutExpo
+        OutQuad
     }
 
     public enum LoopType
@@ -274,11 +257,7 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetLoops<T>(this T t, int loops) where T : Tween
-        {
-            t.loops = loops;
-            return t;
-        }
+        public static T SetLoops<T>(this T t, int loops) where T : Tween => t.SetLoops(loops, t.loopType);
 
         /// <summary>-1 loops for ever.</summary>
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
