@@ -113,7 +113,7 @@ namespace Example
             }
         }
 
-        /// <summary>A finger on a UI button: pointer down, then the click on release.</summary>
+        /// <summary>A finger on a UI button, where the screen-space canvas puts it: pointer down, then the click on release.</summary>
         public string Click(string name)
         {
             var target = GameObject.Find(name);
@@ -122,10 +122,11 @@ namespace Example
                 return $"no active button named {name}\n";
             }
 
-            Input.SetPointer(pointer, true, true);
+            Vector2 at = target.transform.position;
+            Input.SetPointer(at, true, true);
             ExecuteEvents.PointerDown(target);
             EngineLoop.Step();
-            Input.SetPointer(pointer, false);
+            Input.SetPointer(at, false);
             ExecuteEvents.PointerClick(target);
             Wait(0.05f);
             return "";

@@ -144,7 +144,7 @@ namespace Example
 
             var canvas = UiNode("Canvas", null);
             host.CanvasRoot = canvas.transform;
-            BuildLoadingScreen(canvas.transform);
+            var loadingScreen = BuildLoadingScreen(canvas.transform);
 
             // HUD.
             var hud = UiNode("HUD", canvas.transform);
@@ -213,7 +213,7 @@ namespace Example
             Listen(listeners, data.OnExitShop, 0, () => shop.SetActive(false));
             Listen(listeners, data.OnExitMap, 0, () => mapPanel.SetActive(false));
 
-            host.BlockingPanels = new[] { shop, mapPanel, failPanel, successPanel, chestRoom, leaderboard, extraBatteryPanel, offlinePopup };
+            host.BlockingPanels = new[] { loadingScreen, shop, mapPanel, failPanel, successPanel, chestRoom, leaderboard, extraBatteryPanel, offlinePopup };
         }
 
         /// <summary>Calls the listener when the event is raised, after the delay: the scene's event wiring.</summary>
@@ -245,11 +245,12 @@ namespace Example
                 .Set("meshFilter", mesh.Add<MeshFilter>()).Set("meshRenderer", mesh.Add<MeshRenderer>()).Set("modelRoot", modelRoot.transform);
         }
 
-        private static void BuildLoadingScreen(Transform canvas)
+        private static GameObject BuildLoadingScreen(Transform canvas)
         {
             var root = UiNode("LoadingScreen", canvas, false);
             canvas.gameObject.Add<LoadingScreen>().Set("loadingBar", Picture("LoadingBar", root.transform)).Set("root", root)
                 .Set("btnAgeTips", Button("AgeTips", root.transform));
+            return root;
         }
 
         private static Transform BuildMainMenu(Transform canvas, GameData data)

@@ -204,7 +204,7 @@ namespace Example
                 .Set("cover", Node("Cover", body.transform).transform).Set("root", body.transform);
         }
 
-        /// <summary>Two chain sockets; once both hold a battery the electric effect runs along the chain and the chain's animations play.</summary>
+        /// <summary>Two chain sockets; once both hold a battery the electric effect runs along the chain and the elevator lifts the wire's end.</summary>
         private static void ChainToy(float z)
         {
             var chain = Node("ChainToy", root, new Vector3(0, 0, z));
@@ -224,10 +224,13 @@ namespace Example
             electric.spline = wire;
             var lamp = Node("BatteryAnimation", chain.transform);
             var animation = lamp.Add<BatteryAnimation>().Set("batteryImages", Many(4, i => Node($"Battery{i + 1}", lamp.transform, active: false)));
-            chain.Add<ChainToy>().Set("sockets", sockets).Set("electricFX", electric).Set("gameConfigs", data.Configs)
-                .Set("animations", new[] { Animation(Node("Elevator", chain.transform), DOTweenAnimation.AnimationType.LocalMove, new Vector3(0, 5, 0)) })
-                .Set("splineComputer", wire).Set("elevatorOrigin", Node("ElevatorOrigin", chain.transform, new Vector3(0, 5, 2)).transform)
+            var elevator = Node("Elevator", chain.transform);
+            var lift = Animation(elevator, DOTweenAnimation.AnimationType.LocalMove, new Vector3(0, 5, 0));
+            var toy = chain.Add<ChainToy>().Set("sockets", sockets).Set("electricFX", electric).Set("gameConfigs", data.Configs)
+                .Set("animations", new[] { lift })
+                .Set("splineComputer", wire).Set("elevatorOrigin", Node("ElevatorOrigin", elevator.transform, new Vector3(0, 5, 2)).transform)
                 .Set("onFilled", Calls(animation.Play));
+            lift.onUpdate.AddPersistentListener(toy.OnUpdate);
         }
 
         private static T Finish<T>(float z, ScriptableObjectArchitecture.GameEvent reached) where T : Finish

@@ -21,23 +21,6 @@ namespace Game.Tests
         private static string Text(string name) => Named(name).GetComponent<TMP_Text>().text;
 
         [Fact]
-        public void BootLoadsGameLogsAndShowsTheLoadingScreenUntilTheRuleCheckPasses()
-        {
-            var bar = (Image)Find<LoadingScreen>().Get("loadingBar");
-            Assert.Null(Named("DefaultSceneLoader"));
-            Assert.NotNull(Named("Managers"));
-            Assert.Contains("Setting up logs", Logs);
-            Assert.InRange(bar.fillAmount, 0.2f, 0.8f);
-            Assert.NotNull(Named("LoadingScreen"));
-            Assert.Equal("", Run("click AgeTips"));
-            Assert.Equal("适龄提示说明", PopupRoot.Instance.LastTitle);
-            Run("wait 1.5");
-            Assert.Equal(1f, bar.fillAmount);
-            Assert.Equal(1, RuleManager.Instance.ChecksPassed);
-            Assert.Null(Named("LoadingScreen"));
-        }
-
-        [Fact]
         public void LevelLoadBuildsTheTrackShowsTheBannerAndUnlocksTheMenuByLevel()
         {
             int loaded = 0;
@@ -288,6 +271,33 @@ namespace Game.Tests
             VoodooChinese.TrackTag("run");
             Assert.Equal(new[] { "run", "run" }, com.adjust.sdk.Adjust.TrackedTokens);
             Assert.False(VoodooChinese.HasTagUpload("run"));
+        }
+    }
+
+    /// <summary>The first half second after start, while the loading screen shows.</summary>
+    public class BootTests : GameTest
+    {
+        public BootTests() : base(0.5f)
+        {
+        }
+
+        [Fact]
+        public void BootLoadsGameLogsAndShowsTheLoadingScreenUntilTheRuleCheckPasses()
+        {
+            var bar = (Image)Find<LoadingScreen>().Get("loadingBar");
+            Assert.Null(Named("DefaultSceneLoader"));
+            Assert.NotNull(Named("Managers"));
+            Assert.Contains("Setting up logs", Logs);
+            Assert.InRange(bar.fillAmount, 0.2f, 0.8f);
+            Assert.NotNull(Named("LoadingScreen"));
+            Run("tap");
+            Assert.NotNull(Named("MainMenu"));
+            Assert.Equal("", Run("click AgeTips"));
+            Assert.Equal("适龄提示说明", PopupRoot.Instance.LastTitle);
+            Run("wait 1.5");
+            Assert.Equal(1f, bar.fillAmount);
+            Assert.Equal(1, RuleManager.Instance.ChecksPassed);
+            Assert.Null(Named("LoadingScreen"));
         }
     }
 }

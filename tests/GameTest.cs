@@ -13,7 +13,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// Starts the program afresh for each test, as the host does: new PlayerPrefs, the scenes registered, Boot
-    /// loaded, which loads Game and its level. A test fails if any script logged an exception.
+    /// loaded, which loads Game and its level, then the loading screen waited out unless a shorter wait is given.
+    /// A test fails if any script logged an exception.
     /// </summary>
     public abstract class GameTest : IDisposable
     {
@@ -22,14 +23,14 @@ namespace Game.Tests
         private readonly List<string> exceptions = new List<string>();
         private readonly string folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
-        protected GameTest()
+        protected GameTest(float wait = 2.5f)
         {
             // A static of the scripts that lives as long as the process: a new program starts it at 0.
             typeof(LoadingScreen).GetField("isLoaded", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic)
                 .SetValue(null, 0);
             Application.logMessageReceived += Record;
             Host = new GameHost(folder, SystemLanguage.English);
-            Host.Wait(0.5f);
+            Host.Wait(wait);
         }
 
         protected GameData Data => Host.Data;

@@ -174,7 +174,8 @@ namespace Game.Tests
         [Fact]
         public void StationsAreTappedOnTheMapUnlockedAndKept()
         {
-            Run("click Map");
+            Run("click Map", "click MapBack", "click Map");
+            Assert.Equal(0, AdsManager.RewardedVideosShown);
             Assert.False(RenderSettings.fog);
             Run("tap 540 960");
             Assert.Equal(1, AdsManager.RewardedVideosShown);

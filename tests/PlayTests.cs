@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cinemachine;
+using Dreamteck.Splines;
 using Example;
 using TMPro;
 using UnityEngine;
@@ -134,7 +135,7 @@ namespace Game.Tests
             Assert.NotEqual(-3, Named("AnimativeTrap").transform.localPosition.x);
             Until(() => Shown("SaveTheBatteries"));
             Assert.True(Shown("Battery4"));
-            Assert.True(Named("Elevator").transform.localPosition.y > 0);
+            Assert.Equal(10, Named("Wire").GetComponent<SplineComputer>().GetPointPosition(2).y, 2);
             Assert.Equal(3, Count);
             Assert.True(Named("Toy8").transform.position.y > 1);
             Run("click SaveTheBatteries");

@@ -35,6 +35,7 @@ namespace DG.Tweening
         public bool isRelative;
         public bool autoPlay = true;
         public UnityEvent onComplete = new UnityEvent();
+        public UnityEvent onUpdate = new UnityEvent();
 
         private Tween tween;
 
@@ -61,6 +62,7 @@ namespace DG.Tweening
                 .SetLoops(loops, loopType)
                 .SetRelative(isRelative)
                 .OnComplete(() => onComplete?.Invoke());
+            tween.onUpdate = () => onUpdate?.Invoke();
         }
 
         private Tween Create()

@@ -53,6 +53,7 @@ namespace DG.Tweening
         internal UpdateType updateType;
         internal TweenCallback onStart;
         internal TweenCallback onComplete;
+        internal TweenCallback onUpdate;
         internal bool active = true;
         private float duration;
         private bool started;
@@ -128,6 +129,10 @@ namespace DG.Tweening
             bool backwards = loopType == LoopType.Yoyo && loop % 2 == 1;
             float t = backwards ? 1 - position : position;
             Apply(ease == Ease.Linear ? t : t * (2 - t), loopType == LoopType.Incremental ? loop : 0);
+            if (onUpdate != null)
+            {
+                EngineLoop.Call(() => onUpdate());
+            }
         }
 
         private void Complete()

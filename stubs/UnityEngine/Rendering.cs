@@ -97,14 +97,20 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>Keeps its settings and remembers every clip played; there is no audio device.</summary>
+    /// <summary>Keeps its settings, remembers and prints every clip played; there is no audio device.</summary>
     public sealed class AudioSource : Behaviour
     {
         public readonly List<(AudioClip clip, float pitch)> played = new List<(AudioClip, float)>();
         public float pitch { get; set; } = 1;
         public float volume { get; set; } = 1;
         public bool mute { get; set; }
-        public void PlayOneShot(AudioClip clip) => played.Add((clip, pitch));
+
+        public void PlayOneShot(AudioClip clip)
+        {
+            played.Add((clip, pitch));
+            Debug.Log($"[AudioSource] Plays {clip.name} at pitch {pitch.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)}" +
+                      (mute ? ", muted" : ""));
+        }
     }
 }
 
