@@ -52,7 +52,7 @@ public class SkinManager : MonoBehaviour
         commonButton.OnClickAsObservable().Subscribe(OnClickCommonButton).AddTo(this);
         backButton.OnClickAsObservable().Subscribe(unit => { EventManager.Instance.OnExitShop.Raise(); }).AddTo(this);
         rewardButton.OnClickAsObservable().Subscribe(OnClickRewardButton).AddTo(this);
-        rewardText.text = $"+{gameConfigs.RareSkinPriceAD}";
+        rewardText.text = $"+{skinPriceAD}";
         priceText.text = $"{gameConfigs.SkinPrice}";
     }
 
@@ -61,7 +61,7 @@ public class SkinManager : MonoBehaviour
         VoodooChinese.TrackCustomEvent("SkinExtraGemRV");
         AdsHandler.Instance.ShowRewardedVideo(() =>
         {
-            currency.AddCurrency(gameConfigs.SkinPriceAD);
+            currency.AddCurrency(skinPriceAD);
         });
     }
 
@@ -69,12 +69,14 @@ public class SkinManager : MonoBehaviour
     {
         priceText.text = $"{gameConfigs.SkinPrice}";
         CommonCheck();
+        rewardText.text = $"+{skinPriceAD}";
     }
 
     private void OnClickRareButton(Unit obj)
     {
         priceText.text = $"{gameConfigs.RareSkinPrice}";
         RareCheck();
+        rewardText.text = $"+{skinPriceAD}";
     }
 
     private void RareCheck()

@@ -23,7 +23,7 @@ public static class VoodooChinese
     public static void OnGameStarted(GameStartedParameters parameters)
 
     {
-
+        AnalysisManager.Instance.OnStartLevel(parameters.level);
     }
     
     public static void OnGameFinished(GameFinishedParameters parameters)
@@ -103,7 +103,7 @@ public static class VoodooChinese
 
     public static void TrackCustomEvent(string eventName, Dictionary<string, object> eventProperties = null, string type = null,  List<AnalyticsProvider> analyticsProviders = null, Dictionary<string, object> eventContextProperties = null)
 	{
-        
+        AnalysisManager.Instance.TrackCustomEvent(eventName, eventProperties);
     }
     
     //Ads
@@ -145,6 +145,7 @@ public static class VoodooChinese
 
     public static void ShowGDPRSettings(Action onSettingsClosed = null)
     {
+        Voodoo.Chinese.Internal.PopupRoot.Instance.ShowPrivacySettings(onSettingsClosed);
     }
     
     //Adjust

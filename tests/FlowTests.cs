@@ -54,6 +54,7 @@ namespace Game.Tests
             Assert.False(Data.GameManager.IsGameStarted);
             Run("click Back", "tap");
             Assert.True(Data.GameManager.IsGameStarted);
+            Assert.Equal(new[] { "Level0" }, AnalysisManager.Instance.StartedLevels);
             Assert.Equal(0, reward.CurrentLevelReward);
             Assert.True(Chain.SplineFollower.follow);
             Assert.Null(Named("MainMenu"));
@@ -110,6 +111,7 @@ namespace Game.Tests
             HapticController.Instance.HeavyImpact();
             Assert.Equal(new[] { HapticTypes.HeavyImpact }, MMVibrationManager.Haptics);
             Assert.Equal("", Run("click GDPR", "click Haptic", "click Sound"));
+            Assert.Contains("[Voodoo Popup] Shows the privacy settings, closed at once", Logs);
             Assert.NotNull(Named("HapticOff"));
             Assert.NotNull(Named("SoundOff"));
             Run("click Settings");

@@ -117,6 +117,7 @@ namespace Game.Tests
         {
             Run("click Shop");
             Assert.NotNull(Named("ShopCamera"));
+            Assert.Equal("+100", ((TMP_Text)Shop.Get("rewardText")).text);
             Run("click Buy", "wait 2.2");
             int bought = Data.SkinData.CurrentSkinIndex;
             Assert.InRange(bought, 1, 5);
@@ -125,7 +126,7 @@ namespace Game.Tests
             Run("click Rare", "click Buy");
             Assert.Equal(Color.red, ((TMP_Text)Shop.Get("priceText")).color);
             Run("click RewardCoins");
-            Assert.Equal(150, Data.Currency.CurrentCurrency);
+            Assert.Equal(350, Data.Currency.CurrentCurrency);
             PlayerPrefs.SetInt("10", 1);
             Run("click Rare", "click Skin4");
             Assert.Equal(10, Data.SkinData.CurrentSkinIndex);

@@ -8,6 +8,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Voodoo.Chinese.Internal.Ads;
+using Voodoo.Chinese.Internal.Analysis;
 using Xunit;
 
 namespace Game.Tests
@@ -98,6 +99,7 @@ namespace Game.Tests
             Until(() => Shown("SkipLevel"));
             Run("click SkipLevel", "wait 0.5");
             Assert.Equal(1, AdsManager.RewardedVideosShown);
+            Assert.Equal(new[] { "SkipLevelRV" }, AnalysisManager.Instance.CustomEvents.Select(e => e.name));
             Assert.Equal(1, Data.Levels.CurrentLevelIndex);
             Assert.True(Shown("VerticalFinish"));
         }

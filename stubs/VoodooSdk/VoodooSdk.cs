@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 
 namespace Voodoo.Chinese.Internal.Ads
@@ -84,6 +85,8 @@ namespace Voodoo.Chinese.Internal.Analysis
         private const string ActiveDateKey = "VoodooAnalysis.PlayerActiveDate";
         private static AnalysisManager instance;
         private readonly List<int> passedLevels = new List<int>();
+        private readonly List<string> startedLevels = new List<string>();
+        private readonly List<(string name, Dictionary<string, object> properties)> customEvents = new List<(string, Dictionary<string, object>)>();
 
         static AnalysisManager()
         {
@@ -119,6 +122,25 @@ namespace Voodoo.Chinese.Internal.Analysis
         {
             passedLevels.Add(level);
             Debug.Log($"[Voodoo Analysis] Reports level {level} passed");
+        }
+
+        /// <summary>For the host: every level reported as started, as the game names it, in order.</summary>
+        public IReadOnlyList<string> StartedLevels => startedLevels;
+
+        /// <summary>For the host: every custom event tracked, with its properties (null when none), in order.</summary>
+        public IReadOnlyList<(string name, Dictionary<string, object> properties)> CustomEvents => customEvents;
+
+        public void OnStartLevel(string level)
+        {
+            startedLevels.Add(level);
+            Debug.Log($"[Voodoo Analysis] Reports the start of {level}");
+        }
+
+        public void TrackCustomEvent(string eventName, Dictionary<string, object> eventProperties)
+        {
+            customEvents.Add((eventName, eventProperties));
+            Debug.Log($"[Voodoo Analysis] Tracks the event {eventName}" +
+                      (eventProperties == null ? "" : $": {string.Join(", ", eventProperties.Select(p => $"{p.Key}={p.Value}"))}"));
         }
     }
 }
@@ -177,6 +199,13 @@ namespace Voodoo.Chinese.Internal
             LastTitle = title;
             LastContent = content;
             Debug.Log($"[Voodoo Popup] Shows a dialog: {title}\n{content}");
+        }
+
+        /// <summary>The privacy (GDPR) settings screen: shown and closed at once, as nothing is asked here.</summary>
+        public void ShowPrivacySettings(Action onSettingsClosed)
+        {
+            Debug.Log("[Voodoo Popup] Shows the privacy settings, closed at once");
+            onSettingsClosed?.Invoke();
         }
     }
 }
