@@ -96,10 +96,7 @@ namespace DG.Tweening
                     duration = duration > 0 ? distance / duration : 0;
                 }
 
-                if (onStart != null)
-                {
-                    EngineLoop.Call(() => onStart());
-                }
+                Run(onStart);
 
                 if (!active)
                 {
@@ -129,9 +126,15 @@ namespace DG.Tweening
             bool backwards = loopType == LoopType.Yoyo && loop % 2 == 1;
             float t = backwards ? 1 - position : position;
             Apply(ease == Ease.Linear ? t : t * (2 - t), loopType == LoopType.Incremental ? loop : 0);
-            if (onUpdate != null)
+            Run(onUpdate);
+        }
+
+        /// <summary>Runs a callback as Unity runs a script's code: an exception is logged, the tween goes on.</summary>
+        private static void Run(TweenCallback callback)
+        {
+            if (callback != null)
             {
-                EngineLoop.Call(() => onUpdate());
+                EngineLoop.Call(() => callback());
             }
         }
 
@@ -143,10 +146,7 @@ namespace DG.Tweening
             }
 
             active = false;
-            if (onComplete != null)
-            {
-                EngineLoop.Call(() => onComplete());
-            }
+            Run(onComplete);
         }
     }
 
