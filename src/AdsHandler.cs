@@ -50,11 +50,14 @@ public class AdsHandler : MonoBehaviour
         if (VoodooChinese.IsRewardedVideoAvailable())
         {
             Time.timeScale = 0;
-            // The flag passed by the SDK is ignored, so onComplete runs whenever this callback
-            // fires; time is resumed only after the reward is granted.
+            // onComplete runs only when the SDK reports the video watched; time is resumed after the
+            // reward is granted.
             VoodooChinese.ShowRewardedVideo(b =>
                 {
-                    onComplete?.Invoke();
+                    if (b)
+                    {
+                        onComplete?.Invoke();
+                    }
                     Time.timeScale = 1;
                 },
                 () => { Time.timeScale = 1; }, null);

@@ -29,9 +29,9 @@ public class ChestManager : MonoBehaviour
     {
         bestPrizeText.text = $"Best : {GameConfigsHandler.Instance.GameConfigs.MaxPrize}";
         
-        extraKeyButton.OnClickAsObservable().Subscribe(OnClickExtraKeyButton).AddTo(this);
-        noThanksButton.OnClickAsObservable().Subscribe(Continue).AddTo(this);
-        continueButton.OnClickAsObservable().Subscribe(Continue).AddTo(this);
+        extraKeyButton.OnClickAsObservable().TakeUntilDisable(this).Subscribe(OnClickExtraKeyButton).AddTo(this);
+        noThanksButton.OnClickAsObservable().TakeUntilDisable(this).Subscribe(Continue).AddTo(this);
+        continueButton.OnClickAsObservable().TakeUntilDisable(this).Subscribe(Continue).AddTo(this);
         // maxPrize is kept in tens. Random.Range on ints excludes the max, so a MaxPrize of 500
         // gives prizes from 10 to 490.
         maxPrize = gameConfigs.MaxPrize/10;

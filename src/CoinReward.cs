@@ -35,20 +35,21 @@ public class CoinReward : Singleton<CoinReward>
 
     private void OnEnable()
     {
-        rewardButton.OnClickAsObservable().Subscribe(OnClickRewardButton).AddTo(this);
+        hasClickedGet = false;
+        rewardButton.OnClickAsObservable().TakeUntilDisable(this).Subscribe(OnClickRewardButton).AddTo(this);
         // Continue pays the base reward; this is separate from the ad payout.
-        continueButton.OnClickAsObservable().Subscribe(unit => currency.AddCurrency(currentLevelReward)).AddTo(this);
+        continueButton.OnClickAsObservable().TakeUntilDisable(this).Subscribe(unit => currency.AddCurrency(currentLevelReward)).AddTo(this);
 
         // Resets to 0 so that each showing starts the swing from the same place; it swings out to
         // -140 and back.
+        indicatorTween?.Kill();
         indicator.transform.DOLocalRotate(Vector3.zero, 0);
         indicatorTween = indicator.transform.DOLocalRotate(Vector3.back * 140, 1).SetLoops(-1, LoopType.Yoyo)
             .SetEase(Ease.Linear);
 
         defaultRewardTextField.text = currentLevelReward.ToString();
 
-        // These streams end on disable, but the button subscriptions above are only tied to the
-        // object, so every enable adds further click handlers.
+        // These streams end on disable, as do the button subscriptions above.
         Observable.EveryUpdate().TakeUntilDisable(this).Subscribe(UpdateText);
         adRewardTextField.ObserveEveryValueChanged(ugui => ugui.text).TakeUntilDisable(this).Subscribe(s =>
         {

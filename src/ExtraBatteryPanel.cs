@@ -17,8 +17,8 @@ public class ExtraBatteryPanel : MonoBehaviour
 
     private void OnEnable()
     {
-        rewardButton.OnClickAsObservable().Subscribe(OnClickRewardButton).AddTo(this);
-        noThanksButton.OnClickAsObservable().Subscribe(OnClickNoThanksButton).AddTo(this);
+        rewardButton.OnClickAsObservable().TakeUntilDisable(this).Subscribe(OnClickRewardButton).AddTo(this);
+        noThanksButton.OnClickAsObservable().TakeUntilDisable(this).Subscribe(OnClickNoThanksButton).AddTo(this);
     }
 
     private void OnClickRewardButton(Unit obj)

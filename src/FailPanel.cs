@@ -17,18 +17,18 @@ public class FailPanel : MonoBehaviour
     
     private void OnEnable()
     {
-        restartButton.OnClickAsObservable().Subscribe(unit =>
+        restartButton.OnClickAsObservable().TakeUntilDisable(this).Subscribe(unit =>
         {
             AdsHandler.Instance.ShowInterstitial();
         }).AddTo(this);
 
         // The restart button only shows after a 2 s delay.
-        Observable.Timer(TimeSpan.FromSeconds(2)).Subscribe(l =>
+        Observable.Timer(TimeSpan.FromSeconds(2)).TakeUntilDisable(this).Subscribe(l =>
         {
             restartButton.gameObject.SetActive(true);
         }).AddTo(this);
 
-        skipLevelButton.OnClickAsObservable().Subscribe(unit =>
+        skipLevelButton.OnClickAsObservable().TakeUntilDisable(this).Subscribe(unit =>
         {
             VoodooChinese.TrackCustomEvent("SkipLevelRV");
 

@@ -10,13 +10,13 @@ public class LeaderboardPanel : MonoBehaviour
 
     private void OnEnable()
     {
-        Observable.Timer(TimeSpan.FromSeconds(1)).Subscribe(l =>
+        Observable.Timer(TimeSpan.FromSeconds(1)).TakeUntilDisable(this).Subscribe(l =>
         {
             continueButton.gameObject.SetActive(true);
         }).AddTo(this);
         
         // The continue button shows after 1 s and starts an interstitial when pressed.
-        continueButton.OnClickAsObservable().Subscribe(a =>
+        continueButton.OnClickAsObservable().TakeUntilDisable(this).Subscribe(a =>
         {
             AdsHandler.Instance.ShowInterstitial();
         }).AddTo(this);

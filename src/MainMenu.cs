@@ -81,16 +81,16 @@ public class MainMenu : MonoBehaviour
     {
         haptic = HapticController.Instance;
         audioManager = AudioManager.Instance;
-        gdprButton.OnClickAsObservable().Subscribe(unit =>
+        gdprButton.OnClickAsObservable().TakeUntilDisable(this).Subscribe(unit =>
         {
             VoodooChinese.ShowGDPRSettings();
         }).AddTo(this);
-        settingButton.OnClickAsObservable().Subscribe(_ =>
+        settingButton.OnClickAsObservable().TakeUntilDisable(this).Subscribe(_ =>
         {
             RaiseSettingsEvent();
         }).AddTo(gameObject);
         
-        soundButton.OnClickAsObservable().Subscribe(_ =>
+        soundButton.OnClickAsObservable().TakeUntilDisable(this).Subscribe(_ =>
         {
             if (audioManager.IsActive())
             {
@@ -103,7 +103,7 @@ public class MainMenu : MonoBehaviour
             RaiseSoundEvent();
         }).AddTo(gameObject);
        
-        hapticButton.OnClickAsObservable().Subscribe(_ =>
+        hapticButton.OnClickAsObservable().TakeUntilDisable(this).Subscribe(_ =>
         {
             if (haptic.IsActive())
             {
@@ -116,10 +116,10 @@ public class MainMenu : MonoBehaviour
             RaiseHapticEvent();
         }).AddTo(gameObject);
 
-        rewardBatteryButton.OnClickAsObservable().Subscribe(OnClickRewardBatteryButton).AddTo(this);
+        rewardBatteryButton.OnClickAsObservable().TakeUntilDisable(this).Subscribe(OnClickRewardBatteryButton).AddTo(this);
 
         // The containers re-evaluate their unlock state on every level load.
-        onLevelLoaded.Subscribe(unit =>
+        onLevelLoaded.TakeUntilDisable(this).Subscribe(unit =>
         {
             upgradeContainer.SetActive(gameLevelSystem.VirtualLevelIndexForUI > 0);
             offlineEarning.SetActive(gameLevelSystem.VirtualLevelIndexForUI > 2);

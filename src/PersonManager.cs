@@ -59,7 +59,7 @@ public class PersonManager : MonoBehaviour
     {
         if (!(textSourceData == null))
         {
-            data = textSourceData.text.Split('\n');
+            data = textSourceData.text.Split(new[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
         }
         else
         {

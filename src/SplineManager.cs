@@ -38,12 +38,13 @@ public class SplineManager : MonoBehaviour
         {
             environmentRoot = FindObjectOfType<EnvironmentRoot>();
         }
+        // The previous level's points are dropped first, so the spline holds this level's only.
+        splineComputer.SetPoints(new SplinePoint[0]);
         foreach (var platformInfo in environmentRoot.PlatformInfos)
         {
             foreach (var point in platformInfo.Points)
             {
-                // Appends at pointCount, so points keep adding to existing ones; repeated loads
-                // grow the spline.
+                // Appends at pointCount, after the points already added for this level.
                 splineComputer.SetPoint(splineComputer.pointCount, new SplinePoint(point.position));
             }
         }

@@ -15,7 +15,7 @@ public class StartGameButton : MonoBehaviour
     {
         // Starts on pointer down rather than on click, so the game begins the moment the button is
         // pressed.
-        startButton.OnPointerDownAsObservable().Subscribe(data =>
+        startButton.OnPointerDownAsObservable().TakeUntilDisable(this).Subscribe(data =>
         {
             gameManager.StartGame();
         }).AddTo(this);

@@ -33,13 +33,13 @@ public class Station : MonoBehaviour {
     }
 
     private void OnEnable() {
-        EventManager.Instance.OnExitMap.Subscribe(OnExitMap).AddTo(this);
+        EventManager.Instance.OnExitMap.TakeUntilDisable(this).Subscribe(OnExitMap).AddTo(this);
         // The stored int is 0 or 1; any nonzero value reads as unlocked.
         isUnlocked = Convert.ToBoolean(PlayerPrefs.GetInt(prefKey, 0));
-        nearCamBackButton.OnClickAsObservable().Subscribe(OnClickNearCamBackButton).AddTo(this);
+        nearCamBackButton.OnClickAsObservable().TakeUntilDisable(this).Subscribe(OnClickNearCamBackButton).AddTo(this);
         // Polls the currency value and updates the buttons whenever it changes, so affordability
         // follows the balance.
-        currency.ObserveEveryValueChanged(currency1 => currency1.CurrentCurrency).Subscribe(SetButtons).AddTo(this);
+        currency.ObserveEveryValueChanged(currency1 => currency1.CurrentCurrency).TakeUntilDisable(this).Subscribe(SetButtons).AddTo(this);
     }
 
     private void OnExitMap(Unit obj) {

@@ -13,6 +13,9 @@ public class StationSelector : MonoBehaviour {
         // Camera.main is cached once; a camera change later is not picked up.
         camera = Camera.main;
         EventManager.Instance.OnClickMapButton.Subscribe(unit => { isMapActive = true; }).AddTo(this);
+    }
+
+    private void OnEnable() {
         LeanTouch.OnFingerDown += OnFingerDown;
     }
 

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Shows the coins earned this level and reveals the continue button after a delay; subscriptions
-/// are tied to this object's lifetime by AddTo.
+/// end when this object is disabled.
 /// </summary>
 public class SuccessPanel : MonoBehaviour
 {
@@ -24,14 +24,14 @@ public class SuccessPanel : MonoBehaviour
     {
         collectedCoinText.text = $"{CoinReward.Instance.CurrentLevelReward}";
         
-        continueButton.OnClickAsObservable().Subscribe(unit =>
+        continueButton.OnClickAsObservable().TakeUntilDisable(this).Subscribe(unit =>
         {
             OnClickContinueButton();
         }).AddTo(this);
 
         // The continue button is made visible two seconds after the panel is enabled; it only
         // becomes visible if something else has hidden it before this.
-        Observable.Timer(TimeSpan.FromSeconds(2)).Subscribe(l =>
+        Observable.Timer(TimeSpan.FromSeconds(2)).TakeUntilDisable(this).Subscribe(l =>
         {
             continueButton.gameObject.SetActive(true);
         }).AddTo(this);

@@ -37,17 +37,18 @@ public class UpgradeButton : MonoBehaviour
         SetContent();
 
         // Polls the level each frame and refreshes the texts whenever an upgrade raises it.
-        upgrade.ObserveEveryValueChanged(upgrade1 => upgrade1.CurrentLevel).Subscribe(i =>
+        upgrade.ObserveEveryValueChanged(upgrade1 => upgrade1.CurrentLevel).TakeUntilDisable(this).Subscribe(i =>
         {
             SetContent();
         }).AddTo(this);
 
         // Re-evaluates on every coin change. Affordable means pulsing and clickable; unaffordable
         // on an even level offers the ad; unaffordable on an odd level is greyed out.
-        currency.ObserveEveryValueChanged(currency1 => currency1.CurrentCurrency).Subscribe(i =>
+        currency.ObserveEveryValueChanged(currency1 => currency1.CurrentCurrency).TakeUntilDisable(this).Subscribe(i =>
         {
             if (upgrade.RequiredUpgradeCurrency <= currency.CurrentCurrency)
             {
+                DisableRewarded();
                 button.interactable = true;
                  transform.localScale = Vector3.one;
                 punchTween?.Kill();
@@ -107,8 +108,8 @@ public class UpgradeButton : MonoBehaviour
     }
 
     /// <summary>
-    /// Called after a rewarded upgrade; it puts back the price and fader until the next coin check
-    /// runs again.
+    /// Called after a rewarded upgrade and when the upgrade becomes affordable; it puts back the
+    /// price and fader until the next coin check runs again.
     /// </summary>
     public void DisableRewarded()
     {

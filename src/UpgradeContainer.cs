@@ -21,9 +21,9 @@ public class UpgradeContainer : MonoBehaviour
 
     private void OnEnable()
     {
-        upgradeBatteryPowerButton.Button.OnClickAsObservable().Subscribe(OnClickUpgradeBatteryPowerButton).AddTo(this);
-        upgradeBatteryCountButton.Button.OnClickAsObservable().Subscribe(OnClickUpgradeBatteryCountButton).AddTo(this);
-        upgrageOfflineEarningButton.Button.OnClickAsObservable().Subscribe(OnClickUpgradeOfflineEarningButton).AddTo(this);
+        upgradeBatteryPowerButton.Button.OnClickAsObservable().TakeUntilDisable(this).Subscribe(OnClickUpgradeBatteryPowerButton).AddTo(this);
+        upgradeBatteryCountButton.Button.OnClickAsObservable().TakeUntilDisable(this).Subscribe(OnClickUpgradeBatteryCountButton).AddTo(this);
+        upgrageOfflineEarningButton.Button.OnClickAsObservable().TakeUntilDisable(this).Subscribe(OnClickUpgradeOfflineEarningButton).AddTo(this);
     }
 
 

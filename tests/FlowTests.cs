@@ -43,6 +43,8 @@ namespace Game.Tests
             Assert.Null(Named("RewardBatteries"));
             Assert.Equal(new Color(1f, 0.7f, 0.5f), Camera.main.backgroundColor);
             Assert.Equal(2, PlayerPrefs.GetInt("_zone_color"));
+            Data.OnLevelLoaded.Raise();
+            Assert.Equal(6, Find<SplineComputer>().pointCount);
         }
 
         [Fact]
@@ -67,8 +69,10 @@ namespace Game.Tests
         [Fact]
         public void StartButtonStartsTheRunOnPointerDown()
         {
+            ShowAgain(Named("MainMenu"));
             Run("click Start");
             Assert.True(Data.GameManager.IsGameStarted);
+            Assert.Equal(new[] { "Level0" }, AnalysisManager.Instance.StartedLevels);
             Assert.True(Chain.SplineFollower.follow);
         }
 
@@ -106,6 +110,7 @@ namespace Game.Tests
         [Fact]
         public void SettingsSwitchSoundAndHapticsOffAndKeepThem()
         {
+            ShowAgain(Named("MainMenu"));
             Run("click Settings");
             Assert.NotNull(Named("SettingsPanel"));
             HapticController.Instance.HeavyImpact();

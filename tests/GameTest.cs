@@ -64,6 +64,13 @@ namespace Game.Tests
 
         protected static GameObject Named(string name) => GameObject.Find(name);
 
+        /// <summary>Hides the object and shows it again, as a screen closed and reopened is.</summary>
+        protected static void ShowAgain(GameObject gameObject)
+        {
+            gameObject.SetActive(false);
+            gameObject.SetActive(true);
+        }
+
         public void Dispose()
         {
             Application.logMessageReceived -= Record;

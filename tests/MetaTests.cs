@@ -52,6 +52,10 @@ namespace Game.Tests
             Data.Levels.ResetLevel();
             Assert.Equal("100,1,0", PlayerPrefs.GetString("upgradeStartUnitKey"));
             Assert.Equal(1, Data.UpgradeBatteryPower.CurrentLevel);
+            ShowAgain(Named("Upgrades"));
+            Data.Currency.SetCurrency(1000);
+            Run("click UpgradeOffline");
+            Assert.Equal(900, Data.Currency.CurrentCurrency);
         }
 
         [Fact]
@@ -103,6 +107,8 @@ namespace Game.Tests
             Assert.False(Part("Station1", "PriceContainer").activeSelf);
             Data.Currency.SetCurrency(300);
             Host.Wait(0.1f);
+            Assert.True(Part("UpgradeCount", "PriceContainer").activeSelf);
+            Assert.False(Named("UpgradeCount").GetComponent<UpgradeButton>().IsRewardedActive);
             Assert.True(Part("Station1", "PriceContainer").activeSelf);
             Assert.False(Part("Station1", "Rewarded").activeSelf);
         }
@@ -127,6 +133,10 @@ namespace Game.Tests
             Assert.Equal(Color.red, ((TMP_Text)Shop.Get("priceText")).color);
             Run("click RewardCoins");
             Assert.Equal(350, Data.Currency.CurrentCurrency);
+            AdsManager.RewardedVideosWatched = false;
+            Run("click RewardCoins");
+            Assert.Equal(350, Data.Currency.CurrentCurrency);
+            Assert.Equal(1f, Time.timeScale);
             PlayerPrefs.SetInt("10", 1);
             Run("click Rare", "click Skin4");
             Assert.Equal(10, Data.SkinData.CurrentSkinIndex);
@@ -175,6 +185,7 @@ namespace Game.Tests
         [Fact]
         public void StationsAreTappedOnTheMapUnlockedAndKept()
         {
+            ShowAgain(Named("MapController"));
             Run("click Map", "click MapBack", "click Map");
             Assert.Equal(0, AdsManager.RewardedVideosShown);
             Assert.False(RenderSettings.fog);
@@ -349,10 +360,11 @@ namespace Game.Tests
             var ping = Asset<GameEvent>("Ping");
             var picks = new List<int>();
             var proxy = Node("Proxy", active: false);
-            proxy.Add<RandomGameEventProxy>().Set("gameEvent", ping).Set("delay", 0.5f)
+            proxy.Add<RandomGameEventProxy>().Set("gameEvent", ping).Set("delay", 0.5f).Set("eventCountToTrigger", 2)
                 .Set("onGameEventTriggered", Calls(() => picks.Add(0), () => picks.Add(1), () => picks.Add(2)));
             var once = Node("Once", active: false);
-            once.Add<RandomGameEventProxy>().Set("gameEvent", ping).Set("raiseOnce", true).Set("onGameEventTriggered", Calls(() => picks.Add(9)));
+            once.Add<RandomGameEventProxy>().Set("gameEvent", ping).Set("delay", 0.2f).Set("raiseOnce", true)
+                .Set("onGameEventTriggered", Calls(() => picks.Add(9)));
             var label = Label("Label", null);
             var legacy = Node("Legacy").Add<UnityEngine.UI.Text>();
             var texts = Node("Texts", active: false);
@@ -361,6 +373,7 @@ namespace Game.Tests
             proxy.SetActive(true);
             once.SetActive(true);
             texts.SetActive(true);
+            ping.Raise();
             ping.Raise();
             Host.Wait(0.3f);
             Assert.Equal(new[] { 9 }, picks);

@@ -88,6 +88,7 @@ namespace Game.Tests
             Assert.Equal(4, Count);
             Assert.NotEqual(0, Named("Slicer").transform.localEulerAngles.y);
             Until(() => Shown("FailPanel"));
+            ShowAgain(Named("FailPanel"));
             Assert.Equal(0, Count);
             Assert.True(Z < 70);
             Run("wait 1.9");
@@ -140,6 +141,7 @@ namespace Game.Tests
             Assert.Equal(10, Named("Wire").GetComponent<SplineComputer>().GetPointPosition(2).y, 2);
             Assert.Equal(3, Count);
             Assert.True(Named("Toy8").transform.position.y > 1);
+            ShowAgain(Named("HUD"));
             Run("click SaveTheBatteries");
             Assert.Equal(3 + 8, Count);
         }
@@ -248,6 +250,7 @@ namespace Game.Tests
             StartRun();
             Until(() => Shown("ExtraBatteries"));
             Assert.Equal(1, Count);
+            ShowAgain(Named("ExtraBatteryPanel"));
             Run("click ExtraBatteries");
             Assert.InRange(Count, 15, 16);
             Assert.Equal(2, AdsManager.RewardedVideosShown);
@@ -261,6 +264,7 @@ namespace Game.Tests
         {
             StartRun();
             Until(() => Shown("SuccessPanel"));
+            ShowAgain(Named("SuccessPanel"));
             Assert.Equal("17", Text("CollectedCoins"));
             Run("wait 1.9");
             Assert.False(Shown("SuccessContinue"));
@@ -290,6 +294,10 @@ namespace Game.Tests
             Assert.Equal(coins + int.Parse(AdReward), Coins);
             Assert.Equal(1, AdsManager.RewardedVideosShown);
             Assert.False(Shown("ClaimReward"));
+            ShowAgain(Named("SuccessPanel"));
+            ((Button)Find<CoinReward>().Get("rewardButton")).gameObject.SetActive(true);
+            Run("click ClaimReward");
+            Assert.Equal(2, AdsManager.RewardedVideosShown);
         }
 
         [Fact]
@@ -300,6 +308,7 @@ namespace Game.Tests
             WinFirstLevel();
             Run("click SuccessContinue", "wait 0.5");
             Assert.True(Shown("ChestRoom") && Shown("SuccessPanel"));
+            ShowAgain(Named("ChestRoom"));
             Assert.Equal(0, AdsManager.InterstitialsShown);
             int coins = Coins;
             Run("click Chest1");
@@ -331,6 +340,7 @@ namespace Game.Tests
             Run("wait 1.5");
             Assert.NotEqual(start, rows.anchoredPosition);
             Assert.Equal("#1470", Text("PlayerRank"));
+            ShowAgain(Named("Leaderboard"));
             Run("click LeaderboardContinue", "wait 0.5");
             Assert.Equal(2, AdsManager.InterstitialsShown);
             Assert.Equal(1, Data.Levels.CurrentLevelIndex);

@@ -42,6 +42,16 @@ namespace Dreamteck.Splines
         /// <summary>Sets the point at the index from a world position; an index past the end adds points.</summary>
         public void SetPoint(int index, SplinePoint point) => SetPointPosition(index, point.position);
 
+        /// <summary>Replaces all the points with the given ones, from world positions.</summary>
+        public void SetPoints(SplinePoint[] newPoints)
+        {
+            points.Clear();
+            for (int i = 0; i < newPoints.Length; i++)
+            {
+                SetPoint(i, newPoints[i]);
+            }
+        }
+
         public Vector3 GetPointPosition(int index, Space getSpace = Space.World) =>
             getSpace == Space.World ? transform.TransformPoint(points[index]) : points[index];
 

@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace Voodoo.Chinese.Internal.Ads
 {
-    /// <summary>Ads are always available, show nothing and complete at once; rewarded videos count as watched to the end.</summary>
+    /// <summary>Ads are always available, show nothing and complete at once; rewarded videos count as watched to the end unless a test closes them early.</summary>
     public static class AdsManager
     {
         static AdsManager()
@@ -16,6 +16,7 @@ namespace Voodoo.Chinese.Internal.Ads
             {
                 BannerShown = false;
                 InterstitialsShown = RewardedVideosShown = GamesPlayed = 0;
+                RewardedVideosWatched = true;
                 DelayBeforeFirstInterstitial = DelayBetweenInterstitials = MaxGamesBetweenInterstitials = DelayBetweenRewardedVideoAndInterstitial = 0;
             };
         }
@@ -24,6 +25,8 @@ namespace Voodoo.Chinese.Internal.Ads
         public static int InterstitialsShown { get; private set; }
         public static int RewardedVideosShown { get; private set; }
         public static int GamesPlayed { get; private set; }
+        /// <summary>For tests: whether the player watches a rewarded video to the end or closes it early.</summary>
+        public static bool RewardedVideosWatched { get; set; } = true;
         public static int DelayBeforeFirstInterstitial { get; private set; }
         public static int DelayBetweenInterstitials { get; private set; }
         public static int MaxGamesBetweenInterstitials { get; private set; }
@@ -60,8 +63,8 @@ namespace Voodoo.Chinese.Internal.Ads
         public static void showVideo(Action<bool> onComplete, Action onFailed, string rewardedType)
         {
             RewardedVideosShown++;
-            Debug.Log($"[Voodoo Ads] Shows a rewarded video ({rewardedType ?? "default"}), watched to the end at once");
-            onComplete?.Invoke(true);
+            Debug.Log($"[Voodoo Ads] Shows a rewarded video ({rewardedType ?? "default"}), " + (RewardedVideosWatched ? "watched to the end at once" : "closed early"));
+            onComplete?.Invoke(RewardedVideosWatched);
         }
 
         public static void SetInterstitialAdsDisplayConditions(int delayInSecondsBeforeFirstInterstitialAd, int delayInSecondsBetweenInterstitialAds, int maxGamesBetweenInterstitialAds, int delayInSecondsBetweenRewardedVideoAndInterstitial)

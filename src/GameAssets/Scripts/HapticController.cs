@@ -55,7 +55,7 @@ namespace GameAssets.Scripts
         }
         public void SoftImpact()
         {
-            Haptic(HapticTypes.Selection);
+            Haptic(HapticTypes.SoftImpact);
         }
     }
 }

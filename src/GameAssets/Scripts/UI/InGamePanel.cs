@@ -60,9 +60,9 @@ namespace GameAssets.Scripts.UI
                              $"{gameLevelSystem.VirtualLevelIndexForUI + 1}";
 
             SetLocalizationFont();
-            saveTheBattery.OnClickAsObservable().Subscribe(OnClickSaveTheBatteriesButton).AddTo(this);
+            saveTheBattery.OnClickAsObservable().TakeUntilDisable(this).Subscribe(OnClickSaveTheBatteriesButton).AddTo(this);
 
-            onShowExtraBattery.Subscribe(_ =>
+            onShowExtraBattery.TakeUntilDisable(this).Subscribe(_ =>
             {
                 extraBatteryPanel.SetActive(true);
             }).AddTo(this);

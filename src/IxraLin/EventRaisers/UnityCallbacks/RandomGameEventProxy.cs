@@ -35,17 +35,16 @@ namespace IxraLin.EventRaisers.UnityCallbacks
 
         public void OnEventRaised()
         {
-            // The counter starts at 0 and only goes down, so every raise passes this check.
-            eventRepeatCount--;
-            if (eventRepeatCount <= 0)
+            // Counts the raises and passes every eventCountToTrigger-th one.
+            eventRepeatCount++;
+            if (eventRepeatCount >= eventCountToTrigger)
             {
+                eventRepeatCount = 0;
                 Invoke(nameof(RaiseUnityEvent), delay);
 
                 if (raiseOnce)
                 {
-                    // Destroy is deferred to the end of the frame, so the listener is still
-                    // removed by the next line.
-                    Destroy(gameObject);
+                    // The object is destroyed after the delayed raise, in RaiseUnityEvent.
                     gameEvent.RemoveListener(OnEventRaised);
                 }
             }
@@ -65,6 +64,11 @@ namespace IxraLin.EventRaisers.UnityCallbacks
             }
 
             onGameEventTriggered?.Invoke();
+
+            if (raiseOnce)
+            {
+                Destroy(gameObject);
+            }
         }
     }
 }
