@@ -12,7 +12,7 @@ public static class EmptySprite
   {
     if (instance == null)
       instance = Resources.Load<Sprite>("procedural_ui_image_default_sprite");
-    return EmptySprite.instance;
+    return instance;
   }
 
   /// <summary>
@@ -20,7 +20,7 @@ public static class EmptySprite
   /// </summary>
   public static bool IsEmptySprite(Sprite s)
   {
-    if ((Object) EmptySprite.Get() == (Object) s)
+    if (Get() == s)
       return true;
     return false;
   }

@@ -47,7 +47,7 @@ public class VerticalFinisCameraController : MonoBehaviour
             });
         }).AddTo(this);
 
-        ((IObservable<Unit>)onFinishFulled).Subscribe(unit =>
+        onFinishFulled.Subscribe(unit =>
         {
             isFinishFulled = true;
             var position = Singleton<BatteryContainer>.Instance.FirstBattery.transform.position;
@@ -65,7 +65,7 @@ public class VerticalFinisCameraController : MonoBehaviour
             });
         }).AddTo(this);
         
-        ((IObservable<Unit>)onReachedFinish).Subscribe(unit =>
+        onReachedFinish.Subscribe(unit =>
         {
             isReachedFinish = true;
             parentConstraint.enabled = false;
@@ -74,14 +74,14 @@ public class VerticalFinisCameraController : MonoBehaviour
             tween =transform.DOMoveY(50, gameConfigs.CameraFinishRiseSpeed).SetSpeedBased();
         }).AddTo(this);
 
-        ((IObservable<Unit>)onGameEnded).Subscribe(unit => { tween.Kill(); }).AddTo(this);
+        onGameEnded.Subscribe(unit => { tween.Kill(); }).AddTo(this);
 
-        ((IObservable<Unit>)onGameLost).Subscribe(unit =>
+        onGameLost.Subscribe(unit =>
         {
             parentConstraint.enabled = false;
         }).AddTo(this);
 
-        ((IObservable<Unit>)onGameWon).Subscribe(unit =>
+        onGameWon.Subscribe(unit =>
         {
             parentConstraint.enabled = false;
 
