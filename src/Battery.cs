@@ -226,31 +226,26 @@ public class Battery : MonoBehaviour
         // ForwardSpeed of 5, the factor is 0.6, which is capped to 0.5.
         var distance = Vector3.Distance(referencePos, rigidbody.position);
         
-        var newPosition = referencePos;
-        newPosition.y = referencePos.y;
-        
         var lerpDuration = Time.fixedDeltaTime * 3 * distance / GameConfigsHandler.Instance.GameConfigs.BatteryMinDistance *GameConfigsHandler.Instance.GameConfigs.ForwardSpeed;
         if(lerpDuration > 0.5f){ lerpDuration = 0.5f;}
 
-        transform.position = Vector3.Slerp(transform.position, newPosition, lerpDuration);
+        transform.position = Vector3.Slerp(transform.position, referencePos, lerpDuration);
         transform.rotation = Quaternion.Slerp(transform.rotation, referenceRot, GameConfigsHandler.Instance.GameConfigs.TiltOffsetDuration);
     }
 
     public void PlayRotateAnimation(bool isRotated)
     {
+        // Both the disabled state and the rotate-off flag suppress the spin.
+        if (isDisabled || isRotateDisabled){ return; }
+        
+        float offset = 1;
+        
+        if (isRotated)
         {
-            // Both the disabled state and the rotate-off flag suppress the spin.
-            if (isDisabled || isRotateDisabled){ return; }
-            
-            float offset = 1;
-            
-            if (isRotated)
-            {
-                offset = -1;
-            }
-            
-            model.Rotate(Vector3.right * offset, GameConfigsHandler.Instance.GameConfigs.BatteryRotateSpeed * Time.deltaTime);
+            offset = -1;
         }
+        
+        model.Rotate(Vector3.right * offset, GameConfigsHandler.Instance.GameConfigs.BatteryRotateSpeed * Time.deltaTime);
     }
 
     public void StopRotateAnimation()

@@ -57,10 +57,10 @@ public class BonusWheel : MonoBehaviour
         var startAngle = wheel.localEulerAngles.x;
         currentTime = 0;
         // The upper bound of Range is exclusive, so this picks 1 to 9, never 0 or 10.
-        var numberOfPiece = UnityEngine.Random.Range(1, this.numberOfPiece);
+        var piece = UnityEngine.Random.Range(1, numberOfPiece);
         // Full rounds plus the chosen pieces, less the start angle; for example 3 rounds, piece 4
         // and start 0 give 1224 degrees.
-        var angleWant = round * circle + angleOnePiece * numberOfPiece - startAngle;
+        var angleWant = round * circle + angleOnePiece * piece - startAngle;
 
         while (currentTime < duration)
         {

@@ -8,7 +8,7 @@ public class RoundModifier : ProceduralImageModifier
   {
     // Half the shorter side makes a pill or circle shape. A 200x80 rect gives radius 40 on every
     // corner.
-    float num = Mathf.Min(imageRect.width, imageRect.height) * 0.5f;
-    return new Vector4(num, num, num, num);
+    float radius = Mathf.Min(imageRect.width, imageRect.height) * 0.5f;
+    return new Vector4(radius, radius, radius, radius);
   }
 }

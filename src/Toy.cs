@@ -105,9 +105,9 @@ public class Toy : MonoBehaviour
             .SetRelative()
             .OnComplete(() =>
             {
-                var _pos = Vector3.zero;
-                _pos.y = transform.position.y;
-                transform.position = _pos;
+                var position = Vector3.zero;
+                position.y = transform.position.y;
+                transform.position = position;
             });
 
         // Large toys, with at least the configured socket count, offer the save-the-batteries

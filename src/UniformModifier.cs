@@ -19,7 +19,6 @@ public class UniformModifier : ProceduralImageModifier
   /// </summary>
   public override Vector4 CalculateRadius(Rect imageRect)
   {
-    float num = this.radius;
-    return new Vector4(num, num, num, num);
+    return new Vector4(radius, radius, radius, radius);
   }
 }
