@@ -104,7 +104,7 @@ public class Battery : MonoBehaviour
             {
                 gameObject.SetActive(false);
                 VFXSpawner.Instance.SpawnExplodeFX(transform.position);
-                GameAssets.Scripts.HapticController.Instance.HeavyImpact();
+                HapticController.Instance.HeavyImpact();
                 OnTriggerObstacle();
                 AudioManager.Instance.PlayObstacleClip();
             }
@@ -116,7 +116,7 @@ public class Battery : MonoBehaviour
                 // being added again on a later contact.
                 other.enabled = false;
                 EventManager.Instance.OnStartSpiralAnimation.Raise();
-                GameAssets.Scripts.HapticController.Instance.HeavyImpact();
+                HapticController.Instance.HeavyImpact();
             }
             
             if (other.CompareTag("JumpButton"))
@@ -124,7 +124,7 @@ public class Battery : MonoBehaviour
                 rigidbody.AddForce(Vector3.up * GameConfigsHandler.Instance.GameConfigs.ButtonJumpPower);
                 other.enabled = false;
                 EventManager.Instance.OnStartSpiralAnimation.Raise();
-                GameAssets.Scripts.HapticController.Instance.HeavyImpact();
+                HapticController.Instance.HeavyImpact();
             }
             
             if (other.CompareTag("Overpass"))
@@ -153,7 +153,7 @@ public class Battery : MonoBehaviour
         if (other.CompareTag("Collectable"))
         {
             Singleton<CoinReward>.Instance.IncreaseCurrentLevelReward(1);
-            GameAssets.Scripts.HapticController.Instance.SelectionImpact();
+            HapticController.Instance.SelectionImpact();
             
             other.gameObject.SetActive(false);
             
@@ -183,7 +183,7 @@ public class Battery : MonoBehaviour
         {
             CurrencyMovementHandler.Instance.AddCoins(transform.position, 1);
             
-            GameAssets.Scripts.HapticController.Instance.SelectionImpact();
+            HapticController.Instance.SelectionImpact();
             
             other.gameObject.SetActive(false);
 
@@ -214,7 +214,7 @@ public class Battery : MonoBehaviour
         
         AudioManager.Instance.PlaySocketClip();
         
-        GameAssets.Scripts.HapticController.Instance.MediumImpact();
+        HapticController.Instance.MediumImpact();
         
         VFXSpawner.Instance.SpawnSocketFX(transform.position, other.transform.rotation, other.gameObject, 0f, 0f);
     }
@@ -508,7 +508,7 @@ public class Battery : MonoBehaviour
     {
         gameObject.SetActive(false);
         VFXSpawner.Instance.SpawnExplodeFX(transform.position);
-        GameAssets.Scripts.HapticController.Instance.HeavyImpact();
+        HapticController.Instance.HeavyImpact();
         OnTriggerObstacle();
         AudioManager.Instance.PlayObstacleClip();
     }

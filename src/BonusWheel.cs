@@ -17,7 +17,7 @@ public class BonusWheel : MonoBehaviour
     private const float circle = 360f;
 
     [SerializeField]
-    private GameAssets.Scripts.GameConfigs gameConfigs;
+    private GameConfigs gameConfigs;
 
     [SerializeField]
     private Transform wheel;

@@ -19,7 +19,7 @@ public class ChestManager : MonoBehaviour
     [SerializeField] private Button continueButton;
 
     [SerializeField] private DOTweenAnimation successFader;
-    [SerializeField] private TMPro.TextMeshProUGUI bestPrizeText;
+    [SerializeField] private TextMeshProUGUI bestPrizeText;
     private int prize;
     private int maxPrize;
     
@@ -80,7 +80,7 @@ public class ChestManager : MonoBehaviour
             KeyDataHandler.Instance.SaveKeys();
 
             // Coins are added as soon as the chest opens.
-            prize = 10 * UnityEngine.Random.Range(1, maxPrize);
+            prize = 10 * Random.Range(1, maxPrize);
             button.OpenChest(prize.ToString());
             gameConfigs.Currency.AddCurrency(prize);
             if(KeyDataHandler.Instance.KeyCount.Equals(0))

@@ -8,7 +8,7 @@ public class OnlyOneEdgeModifier : ProceduralImageModifier
   [SerializeField]
   private float radius;
   [SerializeField]
-  private OnlyOneEdgeModifier.ProceduralImageEdge side;
+  private ProceduralImageEdge side;
 
   public float Radius
   {
@@ -16,7 +16,7 @@ public class OnlyOneEdgeModifier : ProceduralImageModifier
     set => radius = value;
   }
 
-  public OnlyOneEdgeModifier.ProceduralImageEdge Side
+  public ProceduralImageEdge Side
   {
     get => side;
     set => side = value;
@@ -30,13 +30,13 @@ public class OnlyOneEdgeModifier : ProceduralImageModifier
   {
     switch (this.side)
     {
-      case OnlyOneEdgeModifier.ProceduralImageEdge.Top:
+      case ProceduralImageEdge.Top:
         return new Vector4(radius, radius, 0.0f, 0.0f);
-      case OnlyOneEdgeModifier.ProceduralImageEdge.Bottom:
+      case ProceduralImageEdge.Bottom:
         return new Vector4(0.0f, 0.0f, radius, radius);
-      case OnlyOneEdgeModifier.ProceduralImageEdge.Left:
+      case ProceduralImageEdge.Left:
         return new Vector4(radius, 0.0f, 0.0f, radius);
-      case OnlyOneEdgeModifier.ProceduralImageEdge.Right:
+      case ProceduralImageEdge.Right:
         return new Vector4(0.0f, radius, radius, 0.0f);
       default:
         return new Vector4(0.0f, 0.0f, 0.0f, 0.0f);

@@ -217,13 +217,13 @@ public class SkinManager : MonoBehaviour
         {
             if (rare)
             {
-                selectedSkinIndex = UnityEngine.Random.Range(0, rareSkinNumbers.Count);
+                selectedSkinIndex = Random.Range(0, rareSkinNumbers.Count);
                 skinContent = this.gameObject.transform.GetChild(rareSkinNumbers[selectedSkinIndex])
                     .GetComponent<SkinContent>();
             }
             else if (!rare)
             {
-                selectedSkinIndex = UnityEngine.Random.Range(0, skinNumbers.Count);
+                selectedSkinIndex = Random.Range(0, skinNumbers.Count);
                 skinContent = this.gameObject.transform.GetChild(skinNumbers[selectedSkinIndex])
                     .GetComponent<SkinContent>();
             }

@@ -32,7 +32,7 @@ public class UpgradeContainer : MonoBehaviour
     }
 
 
-    private void OnClickUpgradeBatteryPowerButton(UniRx.Unit obj)
+    private void OnClickUpgradeBatteryPowerButton(Unit obj)
     {
         // Haptics fire on every click, even when nothing is bought.
         HapticController.Instance.SelectionImpact();
@@ -69,7 +69,7 @@ public class UpgradeContainer : MonoBehaviour
         }
     }
 
-    private void OnClickUpgradeBatteryCountButton(UniRx.Unit obj)
+    private void OnClickUpgradeBatteryCountButton(Unit obj)
     {
         HapticController.Instance.SelectionImpact();
         
@@ -95,7 +95,7 @@ public class UpgradeContainer : MonoBehaviour
         }
     }
     
-    private void OnClickUpgradeOfflineEarningButton(UniRx.Unit obj)
+    private void OnClickUpgradeOfflineEarningButton(Unit obj)
     {
         HapticController.Instance.SelectionImpact();
         

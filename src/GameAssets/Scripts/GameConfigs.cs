@@ -83,9 +83,9 @@ namespace GameAssets.Scripts
 
         public float DroneBatteryFillMultiplier => droneBatteryFillMultiplier;
 
-        public DG.Tweening.Ease ToyUpAnimationEase => toyUpAnimationEase;
+        public Ease ToyUpAnimationEase => toyUpAnimationEase;
 
-        public DG.Tweening.Ease ToyForwardAnimationEase => toyForwardAnimationEase;
+        public Ease ToyForwardAnimationEase => toyForwardAnimationEase;
 
         public float ToyForwarAnimationZValue => toyForwarAnimationZValue;
 
