@@ -15,11 +15,11 @@ public class BulbFinish : Finish
         base.OnEnable();
         // Pays 10 coins for each battery entering the converter trigger, with no limit per
         // battery.
-        coverterRigidbody.OnTriggerEnterAsObservable().Where(collider1 => collider1)
-            .Subscribe(collider1 =>
+        coverterRigidbody.OnTriggerEnterAsObservable().Where(other => other)
+            .Subscribe(other =>
             {
-                if (collider1.CompareTag("Battery"))
-                    CurrencyMovementHandler.Instance.AddCoins(collider1.transform.position, 10);
+                if (other.CompareTag("Battery"))
+                    CurrencyMovementHandler.Instance.AddCoins(other.transform.position, 10);
             }).AddTo(this);
     }
 }

@@ -47,7 +47,7 @@ public class ChainToy : MonoBehaviour
     {
         // Two children per socket count as filled; one socket below that keeps the chain
         // incomplete.
-        if (sockets.Any(transform1 => transform1.childCount < 2)) return;
+        if (sockets.Any(socket => socket.childCount < 2)) return;
         OnSocketsCompleted();
     }
 

@@ -63,7 +63,7 @@ public class FortuneFinish : Finish {
 
             if (isFulled && !isComplete) {
                 isComplete = true;
-                BatteryContainer.Instance.Batteries.ForEach(battery1 => { battery1.gameObject.SetActive(false); });
+                BatteryContainer.Instance.Batteries.ForEach(remainingBattery => { remainingBattery.gameObject.SetActive(false); });
                 virtualCam.SetActive(true);
 
                 onFortuneFulled?.Raise();

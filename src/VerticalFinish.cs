@@ -53,15 +53,15 @@ public class VerticalFinish : Finish {
                         onFinishFulled.Raise();
                     });
                 float delay = 0;
-                BatteryContainer.Instance.Batteries.ForEach(battery1 => {
+                BatteryContainer.Instance.Batteries.ForEach(remainingBattery => {
                     // Each battery starts 0.02 s after the previous one, e.g. the fifth waits 0.1
                     // s, so they leave in a stream.
                     delay += 0.02f;
-                    battery1.Rigidbody.isKinematic = true;
-                    battery1.transform
+                    remainingBattery.Rigidbody.isKinematic = true;
+                    remainingBattery.transform
                         .DOJump(bonusPoint.position, gameConfigs.JumpToBonusAreaPower, 1,
                             gameConfigs.BatteryFillDuration).SetDelay(delay).OnComplete(() => {
-                            battery1.Rigidbody.isKinematic = false;
+                            remainingBattery.Rigidbody.isKinematic = false;
                         });
                 });
                 onFinishAllSockectReserved?.Raise();
