@@ -1,4 +1,3 @@
-using System;
 using DG.Tweening;
 using GameAssets.Scripts;
 using GameAssets.Scripts.Level;
